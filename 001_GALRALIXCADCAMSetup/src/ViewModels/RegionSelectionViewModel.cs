@@ -1,8 +1,8 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using GALRALIX.CADCAM.Setup.Models;
-using DS.ConnectCaseCenter.AutoUpdate.Client;
-using DS.ConnectCaseCenter.AutoUpdate.Client.Interface;
+using GALRALIX.ConnectCaseCenter.AutoUpdate.Client;
+using GALRALIX.ConnectCaseCenter.AutoUpdate.Client.Interface;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using RES = GALRALIX.CADCAM.Setup.Resources;
