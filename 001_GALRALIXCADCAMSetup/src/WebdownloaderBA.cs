@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight.Helpers;
 using Microsoft.Extensions.Logging;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Serilog;
@@ -9,7 +8,6 @@ using GALRALIX.CADCAM.Setup.ViewModels;
 using GALRALIX.CADCAM.Setup.Views;
 using CommonServiceLocator;
 using GalaSoft.MvvmLight.Messaging;
-using GalaSoft.MvvmLight.Command;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Ioc;
 

@@ -12,7 +12,7 @@ namespace GALRALIX.Tests.AutoUpdate
     {
         private static readonly TimeSpan Patience = TimeSpan.FromSeconds(30);
 
-        private readonly PortalFixture _portal = new PortalFixture();
+        private readonly PortalFixture _portal = new PortalFixture("CEREC", RandomPackage());
         private readonly AutoUpdateClient _client;
         private readonly ManualResetEventSlim _completed = new ManualResetEventSlim();
         private readonly ManualResetEventSlim _failed = new ManualResetEventSlim();
@@ -27,6 +27,16 @@ namespace GALRALIX.Tests.AutoUpdate
         public void Dispose()
         {
             _portal.Dispose();
+        }
+
+        /// <summary>
+        /// Larger than the socket buffers, so that a transfer can be caught halfway.
+        /// </summary>
+        private static byte[] RandomPackage()
+        {
+            var package = new byte[16 * 1024 * 1024];
+            new Random(7).NextBytes(package);
+            return package;
         }
 
         private UpdateContext Request(string region)
@@ -71,7 +81,7 @@ namespace GALRALIX.Tests.AutoUpdate
         {
             var context = Request("DEU");
 
-            Assert.Equal(Path.Combine(_portal.Downloads.FullName, PortalFixture.PackageName), context.File.FullName);
+            Assert.Equal(Path.Combine(_portal.Downloads.FullName, _portal.PackageName), context.File.FullName);
             Assert.Equal(_portal.Package.Length, context.FileSizeInBytes);
             Assert.False(context.File.Exists);
         }

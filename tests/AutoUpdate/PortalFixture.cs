@@ -7,18 +7,17 @@ using GALRALIX.UpdatePortal;
 namespace GALRALIX.Tests.AutoUpdate
 {
     /// <summary>
-    /// The portal stand-in on a free loopback port, serving region DEU with one package and FRA with none.
+    /// The portal stand-in on a free loopback port, serving region DEU with the package of an application
+    /// in version 5.2.0.0, and region FRA with none.
     /// </summary>
     public sealed class PortalFixture : IDisposable
     {
-        public const string PackageName = "CEREC_5.2.0.0.zip";
-
-        public PortalFixture(int packageSize = 16 * 1024 * 1024)
+        public PortalFixture(string application, byte[] package)
         {
             Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "portal-" + Guid.NewGuid().ToString("N"))).FullName;
             Directory.CreateDirectory(Path.Combine(Folder, "FRA"));
-            Package = new byte[packageSize];
-            new Random(packageSize).NextBytes(Package);
+            Package = package;
+            PackageName = application + "_5.2.0.0.zip";
             File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(Folder, "DEU")).FullName, PackageName), Package);
 
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -32,6 +31,8 @@ namespace GALRALIX.Tests.AutoUpdate
         }
 
         public string Folder { get; }
+
+        public string PackageName { get; }
 
         public string Url { get; }
 

@@ -12,7 +12,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
-using GalaSoft.MvvmLight.Views;
 using Microsoft.Extensions.Logging;
 
 namespace GALRALIX.CADCAM.Setup.ViewModels
@@ -417,11 +416,11 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
         {
             if (this.dataModel.ErrorType == ErrorType.NoError)
             {
-                Messenger.Default.Send(new NotificationMessage<string>("error", "nextdialog"));
+                Messenger.Default.Send(new NotificationMessage<string>("result", "nextdialog"));
             }
             else
             {
-                Messenger.Default.Send(new NotificationMessage<string>("result", "nextdialog"));
+                Messenger.Default.Send(new NotificationMessage<string>("error", "nextdialog"));
             }
         }
 
