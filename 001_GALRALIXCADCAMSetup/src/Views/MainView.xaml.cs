@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shell;
@@ -15,19 +16,20 @@ namespace GALRALIX.CADCAM.Setup.Views
         public MainView()
         {
             InitializeComponent();
-            // The dialogs send these from worker threads too.
+            // The dialogs send these from worker threads too; they must not wait for the UI thread,
+            // which may itself be waiting for the download thread (pause).
             Messenger.Default.Register<NotificationMessage<double>>(this, message =>
             {
                 if (message.Notification == "TaskbarInfoProgress")
                 {
-                    Dispatcher.Invoke(() => Taskbar.ProgressValue = message.Content);
+                    Dispatcher.BeginInvoke(new Action(() => Taskbar.ProgressValue = message.Content));
                 }
             });
             Messenger.Default.Register<NotificationMessage<TaskbarItemProgressState>>(this, message =>
             {
                 if (message.Notification == "TaskbarItemProgressState")
                 {
-                    Dispatcher.Invoke(() => Taskbar.ProgressState = message.Content);
+                    Dispatcher.BeginInvoke(new Action(() => Taskbar.ProgressState = message.Content));
                 }
             });
         }
