@@ -159,6 +159,28 @@ namespace GALRALIX.Tests.Setup
         }
 
         [Fact]
+        public void SaveAndCloseCopiesTheDownloadedFileWhenNothingWasUnzipped()
+        {
+            using (var portal = new PortalFixture("CEREC", new byte[] { 1, 2, 3 }))
+            {
+                var info = new UpdateRequestInfo { Application = new Application("CEREC", new Version("5.2.0.0")), RegionIsoThreeLettersName = "DEU" };
+                var context = new AutoUpdateClient(null, portal.Url).RequestUpdate(info, portal.Downloads);
+                File.WriteAllBytes(context.File.FullName, portal.Package);
+                context.File.Refresh();
+                var data = SimpleIoc.Default.GetInstance<DataModel>();
+                data.ExtractionFolder = null;
+                data.UpdateContext = context;
+                var saved = Directory.CreateDirectory(Path.Combine(portal.Folder, "saved")).FullName;
+
+                new ResultViewModel { SaveFolder = saved }.SaveAndCloseCommand.Execute(null);
+
+                Assert.True(_closeRequested.Wait(Patience));
+                Assert.Equal(portal.Package, File.ReadAllBytes(Path.Combine(saved, portal.PackageName)));
+                Assert.False(File.Exists(context.File.FullName));
+            }
+        }
+
+        [Fact]
         public void MainViewModelShowsTheDialogThatNextDialogNames()
         {
             var main = new MainViewModel(new WebdownloaderBA());

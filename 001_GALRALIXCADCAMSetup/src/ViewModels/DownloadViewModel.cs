@@ -414,7 +414,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
         /// <param name="e">Event arguments.</param>
         private void onExtractionFinished(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (this.dataModel.ErrorType == ErrorType.NoError)
+            if (e.Error == null && this.dataModel.ErrorType == ErrorType.NoError)
             {
                 Messenger.Default.Send(new NotificationMessage<string>("result", "nextdialog"));
             }
@@ -464,6 +464,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
                 }
                 else
                 {
+                    TimeRemainingText = WebdownloaderRes.IDB_Download_MinutesRemaining;
                     TimeRemaining = minutes;
                 }
             }
@@ -516,6 +517,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
             catch (Exception exc)
             {
                 mselToSerilogLogger.LogError("StartDownload Error! Message = " + exc.Message);
+                AuClient_DownloadErrorOccured(this, EventArgs.Empty);
             }
         }
 
@@ -581,7 +583,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
                 return 0;
 
             long bytes = Math.Abs(byteCount);
-            int place = Convert.ToInt32(Math.Floor(Math.Log(bytes, 1024)));
+            int place = Math.Max(2, Convert.ToInt32(Math.Floor(Math.Log(bytes, 1024))));
             switch (place)
             {
                 case 2:

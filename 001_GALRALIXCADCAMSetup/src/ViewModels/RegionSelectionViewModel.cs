@@ -387,7 +387,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 					}
 
 					// Check for free disk space
-					var driveInfo = new System.IO.DriveInfo("C:");
+					var driveInfo = new System.IO.DriveInfo(destination.Root.FullName);
 					long freeSpaceOnDisk = driveInfo.AvailableFreeSpace;
 					if (freeSpaceOnDisk < context.FileSizeInBytes)
 					{
@@ -462,7 +462,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 
 		private void OnCheckFinished(object sender, RunWorkerCompletedEventArgs e)
 		{
-			if (downloadPermitted == true)
+			if (e.Error == null && downloadPermitted == true)
 			{
 				// Goto next dialog
 				MessengerInstance.Send(new GalaSoft.MvvmLight.Messaging.NotificationMessage<string>("download", "nextdialog"));

@@ -218,8 +218,9 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 		{
 			if (!String.IsNullOrWhiteSpace(dataModel.ExtractionFolder))
 			{
-				// Check if selectedPath is a subdir of current dir with extracted fils, if so - do nothing
-				if (!dataModel.ExtractionFolder.StartsWith(SaveFolder, StringComparison.OrdinalIgnoreCase) == true)
+				// Check if selectedPath is a subdir of current dir with extracted fils, or holds it already, if so - do nothing
+				if (!dataModel.ExtractionFolder.StartsWith(SaveFolder, StringComparison.OrdinalIgnoreCase) == true
+					&& !SaveFolder.StartsWith(dataModel.ExtractionFolder, StringComparison.OrdinalIgnoreCase))
 				{
 					BackgroundWorker backgroundWorker1 = new BackgroundWorker();
 					backgroundWorker1.DoWork += new DoWorkEventHandler(doWork_CopyFolder);
@@ -238,7 +239,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 			}
 			else
 			{
-				if (dataModel.UpdateContext.File.Exists == false)
+				if (dataModel.UpdateContext.File.Exists == true)
 				{
 					BackgroundWorker backgroundWorker1 = new BackgroundWorker();
 					backgroundWorker1.DoWork += new DoWorkEventHandler(doWork_CopyFile);
@@ -269,9 +270,10 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 				copyAll(source, destination);
 				source.Delete(true);
 			}
-			catch (Exception)
+			catch (Exception exc)
 			{
-				// Return not needed since BA is closing anyway
+				// The files stay in the extraction folder; the error dialog tells the user
+				e.Result = exc;
 			}
 
 		}
@@ -281,7 +283,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 			string destinationFile = Path.Combine(SaveFolder, dataModel.UpdateContext.File.Name);
 			try
 			{
-				dataModel.UpdateContext.File.CopyTo(destinationFile);
+				dataModel.UpdateContext.File.CopyTo(destinationFile, true);
 				dataModel.UpdateContext.File.Delete();
 			}
 			catch (Exception)
@@ -292,18 +294,25 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 
 		private void onCopyFinished(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
 		{
+			if (e.Result != null)
+			{
+				MessengerInstance.Send(new GalaSoft.MvvmLight.Messaging.NotificationMessage<string>("error", "nextdialog"));
+				return;
+			}
 			// Send close message to BA
 			MessengerInstance.Send("RequestClose");
 		}
 
 		private void DoSelectFolder()
 		{
-			var folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
-			folderBrowserDialog.ShowNewFolderButton = true;
-
-			if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
+			using (var folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog())
 			{
-				SaveFolder = folderBrowserDialog.SelectedPath;
+				folderBrowserDialog.ShowNewFolderButton = true;
+
+				if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
+				{
+					SaveFolder = folderBrowserDialog.SelectedPath;
+				}
 			}
 		}
 
