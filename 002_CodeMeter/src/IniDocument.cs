@@ -238,7 +238,7 @@ namespace CodeMeter
 
       for (i = 0; i < sValue.Length; i += 2)
       {
-        iByte = base.ParseHex(sValue.Substring(i, 2));
+        iByte = i + 1 < sValue.Length ? base.ParseHex(sValue.Substring(i, 2)) : -1;
         if (iByte < 0)
         {
           ResourceManager rm = ResourceProvider.GetResourceManager();

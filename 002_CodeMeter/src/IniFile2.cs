@@ -206,7 +206,7 @@ internal class IniFile2 : ConfigStore
         byte[] array = new byte[text.Length / 2];
         for (int i = 0; i < text.Length; i += 2)
         {
-            int value = base.ParseHexByte(text.Substring(i, 2));
+            int value = i + 1 < text.Length ? base.ParseHexByte(text.Substring(i, 2)) : -1;
             if (value < 0)
             {
                 ResourceManager resources = ResourceLoader.GetResourceManager();

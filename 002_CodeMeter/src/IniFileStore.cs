@@ -35,7 +35,11 @@ namespace CodeMeter
             foreach (string line in lines)
             {
                 string[] parts;
-                parts = line.Split(new[] { '=' });
+                parts = line.Split(new[] { '=' }, 2);
+                if (parts.Length < 2)
+                {
+                    continue;
+                }
                 entries.Add(new KeyValuePair<string, string>(parts[0].Trim(), parts[1].Trim()));
             }
             iniFile.WriteSection(sectionName, entries);
@@ -115,7 +119,7 @@ namespace CodeMeter
             bytes = new byte[text.Length / 2];
             for (pos = 0; pos < text.Length; pos += 2)
             {
-                value = HexToByte(text.Substring(pos, 2));
+                value = pos + 1 < text.Length ? HexToByte(text.Substring(pos, 2)) : -1;
                 if (value < 0)
                 {
                     break;

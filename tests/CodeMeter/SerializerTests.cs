@@ -72,6 +72,11 @@ namespace GALRALIX.Tests.CodeMeter
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, new[] { target[2], target[3], target[4], target[5], target[6] });
             Assert.False(Serializer.CopyToByteArray(new int[8], target, ref address));
             Assert.Equal(14, address);
+            Assert.True(Serializer.CopyToByteArray(new[] { 1.5 }, target, ref address));
+            Assert.True(Serializer.CopyToByteArray(new[] { 'A' }, target, ref address));
+            Assert.Equal(24, address);
+            Assert.Equal(1.5, BitConverter.ToDouble(target, 14));
+            Assert.Equal('A', BitConverter.ToChar(target, 22));
         }
 
         [Fact]

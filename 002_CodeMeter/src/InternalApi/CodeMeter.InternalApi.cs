@@ -849,7 +849,7 @@ namespace CodeMeter.InternalApi
             string[] retArr = BuildServersString(returnVal);
             if (ctrl == CmGetServersOption.NameIpAddress)
             {
-                string[] retArr2 = new string[retArr.Length/2];
+                string[] retArr2 = new string[(retArr.Length + 1)/2];
                 for (int index = 0; index < retArr.Length; index += 2)
                 {
                     retArr2[index/2] = retArr[index];

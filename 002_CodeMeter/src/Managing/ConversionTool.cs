@@ -27,7 +27,7 @@ namespace CodeMeter.Managing
 		internal static byte[] GetBytesFromEncodedString( string inData, int? maxCount, Encoding encoding, bool fillToMaxCount )
 		{
 			string dataString = maxCount == null
-				                    ? inData
+				                    ? inData ?? ""
 				                    : CutStringToMaxLength( inData, maxCount.Value, encoding );
 			byte[] result = encoding.GetBytes( dataString );
 			if ( fillToMaxCount && maxCount != null )
@@ -41,7 +41,7 @@ namespace CodeMeter.Managing
 		{
 			int terminationLength = GetZeroTerminationLength( encoding );
 			string dataString = maxCount == null
-				                    ? inData
+				                    ? inData ?? ""
 				                    : CutStringToMaxLength( inData, maxCount.Value - terminationLength, encoding );
 			byte[] result = encoding.GetBytes( dataString );
 			Array.Resize( ref result, result.Length + terminationLength );

@@ -397,8 +397,12 @@ namespace CodeMeter.Managing
                 return 0;
             }
 
+            byte[] ltTransferData = ltTransfer.Get();
+
             int retvalue = GetDelegate<dCmLtLiveTransfer>("CmLtLiveTransfer")
-                (hcmseFrom.handle, hcmseTo.handle,(uint)ctrl, ltTransfer.Get());
+                (hcmseFrom.handle, hcmseTo.handle,(uint)ctrl, ltTransferData);
+
+            ltTransfer.Set(ltTransferData);
 
             InternalApiClass.SetLastErrorCode2((ErrorCodes2)NativeCmGetLastErrorCode());
 
@@ -632,7 +636,7 @@ namespace CodeMeter.Managing
             byte[] seqLicenseInfo = cmCreateItem.Get();
 
             int retvalue = GetDelegate<dCmCreateSequence>("CmCreateSequence")
-                (hcmse.handle, (uint)(Int16)(ctrl), seqLicenseInfo, ctrlData, (uint)ctrlData.Length);
+                (hcmse.handle, (uint)(UInt16)(ctrl), seqLicenseInfo, ctrlData, (uint)ctrlData.Length);
 
             InternalApiClass.SetLastErrorCode2((ErrorCodes2)NativeCmGetLastErrorCode());
 
@@ -695,7 +699,7 @@ namespace CodeMeter.Managing
             }
 
             int retvalue = GetDelegate<dCmProgram>("CmProgram")
-                (hcmse.handle, (uint)(Int16)(ctrl), ctrlData, (uint)ctrlData.Length,
+                (hcmse.handle, (uint)(UInt16)(ctrl), ctrlData, (uint)ctrlData.Length,
                  verify, (uint)verify.Length);
 
             InternalApiClass.SetLastErrorCode2((ErrorCodes2)NativeCmGetLastErrorCode());

@@ -91,59 +91,65 @@ namespace CodeMeter.Managing
             var size = SizeOf(obj);
             var byteArray = new byte[size];
             var ptr = Marshal.AllocHGlobal(size);
-            if (obj.GetType().IsEnum)
+            try
             {
-                switch (Enum.GetUnderlyingType(obj.GetType()).Name)
+                if (obj.GetType().IsEnum)
                 {
-                    case "Byte":
-                        Marshal.StructureToPtr((byte) obj, ptr, false);
-                        break;
-                    case "SByte":
-                        Marshal.StructureToPtr((sbyte) obj, ptr, false);
-                        break;
-                    case "Int16":
-                        Marshal.StructureToPtr((short) obj, ptr, false);
-                        break;
-                    case "UInt16":
-                        Marshal.StructureToPtr((ushort) obj, ptr, false);
-                        break;
-                    case "Int32":
-                        Marshal.StructureToPtr((int) obj, ptr, false);
-                        break;
-                    case "UInt32":
-                        Marshal.StructureToPtr((uint) obj, ptr, false);
-                        break;
-                    case "Int64":
-                        Marshal.StructureToPtr((long) obj, ptr, false);
-                        break;
-                    case "UInt64":
-                        Marshal.StructureToPtr((ulong) obj, ptr, false);
-                        break;
-                    default:
-                        switch (size)
-                        {
-                            case 1:
-                                Marshal.StructureToPtr((byte) obj, ptr, false);
-                                break;
-                            case 2:
-                                Marshal.StructureToPtr((ushort) obj, ptr, false);
-                                break;
-                            case 4:
-                                Marshal.StructureToPtr((uint) obj, ptr, false);
-                                break;
-                            case 8:
-                                Marshal.StructureToPtr((ulong) obj, ptr, false);
-                                break;
-                        }
-                        break;
+                    switch (Enum.GetUnderlyingType(obj.GetType()).Name)
+                    {
+                        case "Byte":
+                            Marshal.StructureToPtr((byte) obj, ptr, false);
+                            break;
+                        case "SByte":
+                            Marshal.StructureToPtr((sbyte) obj, ptr, false);
+                            break;
+                        case "Int16":
+                            Marshal.StructureToPtr((short) obj, ptr, false);
+                            break;
+                        case "UInt16":
+                            Marshal.StructureToPtr((ushort) obj, ptr, false);
+                            break;
+                        case "Int32":
+                            Marshal.StructureToPtr((int) obj, ptr, false);
+                            break;
+                        case "UInt32":
+                            Marshal.StructureToPtr((uint) obj, ptr, false);
+                            break;
+                        case "Int64":
+                            Marshal.StructureToPtr((long) obj, ptr, false);
+                            break;
+                        case "UInt64":
+                            Marshal.StructureToPtr((ulong) obj, ptr, false);
+                            break;
+                        default:
+                            switch (size)
+                            {
+                                case 1:
+                                    Marshal.StructureToPtr((byte) obj, ptr, false);
+                                    break;
+                                case 2:
+                                    Marshal.StructureToPtr((ushort) obj, ptr, false);
+                                    break;
+                                case 4:
+                                    Marshal.StructureToPtr((uint) obj, ptr, false);
+                                    break;
+                                case 8:
+                                    Marshal.StructureToPtr((ulong) obj, ptr, false);
+                                    break;
+                            }
+                            break;
+                    }
                 }
+                else
+                {
+                    Marshal.StructureToPtr(obj, ptr, false);
+                }
+                Marshal.Copy(ptr, byteArray, 0, size);
             }
-            else
+            finally
             {
-                Marshal.StructureToPtr(obj, ptr, false);
+                Marshal.FreeHGlobal(ptr);
             }
-            Marshal.Copy(ptr, byteArray, 0, size);
-            Marshal.FreeHGlobal(ptr);
             return byteArray;
         }
 
@@ -211,10 +217,15 @@ namespace CodeMeter.Managing
             }
 
             var ptr = Marshal.AllocHGlobal(size);
-            Marshal.Copy(byteArray, index, ptr, size);
-            var result = Marshal.PtrToStructure(ptr, type);
-            Marshal.FreeHGlobal(ptr);
-            return result;
+            try
+            {
+                Marshal.Copy(byteArray, index, ptr, size);
+                return Marshal.PtrToStructure(ptr, type);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ptr);
+            }
         }
 
         public static bool FromByteArray(byte[] byteArray, object obj)
@@ -234,9 +245,15 @@ namespace CodeMeter.Managing
                 }
 
                 var ptr = Marshal.AllocHGlobal(size);
-                Marshal.Copy(byteArray, 0, ptr, size);
-                Marshal.PtrToStructure(ptr, obj);
-                Marshal.FreeHGlobal(ptr);
+                try
+                {
+                    Marshal.Copy(byteArray, 0, ptr, size);
+                    Marshal.PtrToStructure(ptr, obj);
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(ptr);
+                }
             }
             catch
             {
@@ -426,15 +443,15 @@ namespace CodeMeter.Managing
             try
             {
                 var typeSize = 1;
-                if (source is short[] || source is ushort[])
+                if (source is short[] || source is ushort[] || source is char[])
                 {
                     typeSize = 2;
                 }
-                else if (source is int[] || source is uint[])
+                else if (source is int[] || source is uint[] || source is float[])
                 {
                     typeSize = 4;
                 }
-                else if (source is long[] || source is ulong[])
+                else if (source is long[] || source is ulong[] || source is double[])
                 {
                     typeSize = 8;
                 }
