@@ -50,13 +50,13 @@ namespace CodeMeter
             switch (_keyType)
             {
                 case EccKeyTypes.Rsa2048:
-                    ArrayLength = 256;
+                    ArrayLength = UvdConstants.CmRsa2048KeyLen;
                     break;
                 case EccKeyTypes.Rsa3072:
-                    ArrayLength = 384;
+                    ArrayLength = UvdConstants.CmRsa3072KeyLen;
                     break;
                 case EccKeyTypes.Rsa4096:
-                    ArrayLength = 512;
+                    ArrayLength = UvdConstants.CmRsa4096KeyLen;
                     break;
                 default:
                     throw new ArgumentException(string.Format("Invalid Keytype: {0}. Valid Key types are {1} {2} {3}",
@@ -162,16 +162,16 @@ namespace CodeMeter
             switch (keyType)
             {
                 case EccKeyTypes.SecP224R1:
-                    ArrayLength = 64;
+                    ArrayLength = UvdConstants.CmEccsecp224R1KeyLen;
                     break;
                 case EccKeyTypes.SecP256R1:
-                    ArrayLength = 64;
+                    ArrayLength = UvdConstants.CmEccsecp256R1KeyLen;
                     break;
                 case EccKeyTypes.SecP384R1:
-                    ArrayLength = 96;
+                    ArrayLength = UvdConstants.CmEccsecp384R1KeyLen;
                     break;
                 case EccKeyTypes.SecP521R1:
-                    ArrayLength = 136;
+                    ArrayLength = UvdConstants.CmEccsecp521R1KeyLen;
                     break;
                 default:
                     throw new ArgumentException(string.Format("Invalid Keytype: {0}. Valid Key types are {1}, {2}, {3}, {4}",
@@ -278,8 +278,7 @@ namespace CodeMeter
         /// <param name="b">Byte Array Object</param>
         public void Set(byte[] b)
         {
-            var inPos = 0;
-            KeyType = (EccKeyTypes)BitConverter.ToInt16(b, inPos);
+            KeyType = (EccKeyTypes)BitConverter.ToInt16(b, 0);
             Array.Copy(b, UInt16Size, _privateKey, 0, _privateKey.Length);
         }
 
