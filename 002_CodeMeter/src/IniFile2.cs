@@ -40,10 +40,8 @@ internal class IniFile2 : ConfigStore
     public override bool SectionExists()
     {
         string header = "[" + this.currentSection + "]";
-        string[] array = this.lines;
-        for (int i = 0; i < array.Length; i++)
+        foreach (string line in this.lines)
         {
-            string line = array[i];
             if (line.Length > 2 && line == header)
             {
                 return true;
@@ -55,9 +53,9 @@ internal class IniFile2 : ConfigStore
     public override void SetLines(IEnumerable<string> values)
     {
         StringBuilder stringBuilder = new StringBuilder();
-        foreach (string current in values)
+        foreach (string value in values)
         {
-            stringBuilder.Append(current);
+            stringBuilder.Append(value);
             stringBuilder.Append('\n');
         }
         this.AppendSection(stringBuilder.ToString(), '\0');
@@ -66,13 +64,11 @@ internal class IniFile2 : ConfigStore
     public override void GetSections(out List<string> result)
     {
         result = new List<string>();
-        string[] array = this.lines;
-        for (int i = 0; i < array.Length; i++)
+        foreach (string line in this.lines)
         {
-            string text = array[i];
-            if (text.Length > 2 && text[0] == '[' && text[text.Length - 1] == ']')
+            if (line.Length > 2 && line[0] == '[' && line[line.Length - 1] == ']')
             {
-                result.Add(text.Substring(1, text.Length - 2));
+                result.Add(line.Substring(1, line.Length - 2));
             }
         }
     }
@@ -80,35 +76,32 @@ internal class IniFile2 : ConfigStore
     public override void GetKeys(out List<string> result)
     {
         result = new List<string>();
-        bool flag = false;
-        string[] array = this.lines;
-        for (int i = 0; i < array.Length; i++)
+        bool sectionFound = false;
+        foreach (string line in this.lines)
         {
-            string text = array[i];
-            if (text.Length < 2)
+            if (line.Length < 2)
             {
                 continue;
             }
-            if (!flag)
+            if (!sectionFound)
             {
-                string str = "[" + this.currentSection + "]";
-                if (text.Length > 2 && text == str)
+                string header = "[" + this.currentSection + "]";
+                if (line.Length > 2 && line == header)
                 {
-                    flag = true;
+                    sectionFound = true;
                 }
                 continue;
             }
-            if (text.Length > 2 && text[0] == '[' && text[text.Length - 1] == ']')
+            if (line.Length > 2 && line[0] == '[' && line[line.Length - 1] == ']')
             {
                 return;
             }
-            int num3 = text.IndexOf('=');
-            if (num3 < 0)
+            int pos = line.IndexOf('=');
+            if (pos < 0)
             {
                 continue;
             }
-            string text2 = text.Substring(0, num3);
-            result.Add(text2.Trim());
+            result.Add(line.Substring(0, pos).Trim());
         }
     }
 
@@ -136,7 +129,7 @@ internal class IniFile2 : ConfigStore
         }
         catch (Exception)
         {
-            result = 0u;
+            result = 0;
         }
         return result;
     }
@@ -162,40 +155,37 @@ internal class IniFile2 : ConfigStore
 
     public override string GetString(string key, string defaultValue)
     {
-        bool flag = false;
-        string[] array = this.lines;
-        for (int i = 0; i < array.Length; i++)
+        bool sectionFound = false;
+        foreach (string line in this.lines)
         {
-            string text = array[i];
-            if (!flag)
+            if (!sectionFound)
             {
-                string text2 = "[" + this.currentSection + "]";
-                if (text.Length > 2 && text == text2)
+                string header = "[" + this.currentSection + "]";
+                if (line.Length > 2 && line == header)
                 {
-                    flag = true;
+                    sectionFound = true;
                 }
                 continue;
             }
-            if (text.Length > 2 && text[0] == '[' && text[text.Length - 1] == ']')
+            if (line.Length > 2 && line[0] == '[' && line[line.Length - 1] == ']')
             {
                 return defaultValue;
             }
-            int num = text.IndexOf('=');
-            if (num < 0)
+            int pos = line.IndexOf('=');
+            if (pos < 0)
             {
                 continue;
             }
-            string text3 = text.Substring(0, num);
-            text3 = text3.Trim();
-            if (key != text3)
+            string name = line.Substring(0, pos).Trim();
+            if (key != name)
             {
                 continue;
             }
-            if (text.Length <= num)
+            if (line.Length <= pos)
             {
                 return "";
             }
-            return text.Substring(num + 1).Trim();
+            return line.Substring(pos + 1).Trim();
         }
         return defaultValue;
     }
@@ -203,7 +193,7 @@ internal class IniFile2 : ConfigStore
     public override byte[] GetBytes(string key, uint format)
     {
         string text = this.ReadString(key);
-        byte[] array = new byte[text.Length / 2];
+        byte[] bytes = new byte[text.Length / 2];
         for (int i = 0; i < text.Length; i += 2)
         {
             int value = i + 1 < text.Length ? base.ParseHexByte(text.Substring(i, 2)) : -1;
@@ -213,9 +203,9 @@ internal class IniFile2 : ConfigStore
                 AlraroErrorCodes code = AlraroErrorCodes._ProfileBadData;
                 throw new Exception(string.Format(resources.GetString(code.ToString(), CultureProvider.GetCulture()), key, text));
             }
-            array[i / 2] = (byte)value;
+            bytes[i / 2] = (byte)value;
         }
-        return array;
+        return bytes;
     }
 
     public override void SelectSection(string name)
@@ -230,56 +220,51 @@ internal class IniFile2 : ConfigStore
     public override string ReadSection(char separator)
     {
         string text = "";
-        bool flag = false;
-        string[] array = this.lines;
-        for (int i = 0; i < array.Length; i++)
+        bool sectionFound = false;
+        foreach (string line in this.lines)
         {
-            string text2 = array[i];
-            if (!flag)
+            if (!sectionFound)
             {
                 string header = "[" + this.currentSection + "]";
-                if (text2.Length > 2 && text2 == header)
+                if (line.Length > 2 && line == header)
                 {
-                    flag = true;
+                    sectionFound = true;
                 }
                 continue;
             }
-            if (text2.Length > 2 && text2[0] == '[' && text2[text2.Length - 1] == ']')
+            if (line.Length > 2 && line[0] == '[' && line[line.Length - 1] == ']')
             {
                 return text;
             }
-            text += text2;
+            text += line;
         }
         return text;
     }
 
     public override bool HasKey(string key)
     {
-        bool flag = false;
-        string[] array = this.lines;
-        for (int i = 0; i < array.Length; i++)
+        bool sectionFound = false;
+        foreach (string line in this.lines)
         {
-            string text = array[i];
-            if (!flag)
+            if (!sectionFound)
             {
-                string text2 = "[" + this.currentSection + "]";
-                if (text.Length > 2 && text == text2)
+                string header = "[" + this.currentSection + "]";
+                if (line.Length > 2 && line == header)
                 {
-                    flag = true;
+                    sectionFound = true;
                 }
                 continue;
             }
-            if (text.Length > 2 && text[0] == '[' && text[text.Length - 1] == ']')
+            if (line.Length > 2 && line[0] == '[' && line[line.Length - 1] == ']')
             {
                 return false;
             }
-            int num = text.IndexOf('=');
-            if (num < 0)
+            int pos = line.IndexOf('=');
+            if (pos < 0)
             {
                 continue;
             }
-            string text3 = text.Substring(0, num).Trim();
-            if (key == text3)
+            if (key == line.Substring(0, pos).Trim())
             {
                 return true;
             }
