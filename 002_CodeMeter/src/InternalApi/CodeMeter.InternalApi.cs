@@ -731,12 +731,11 @@ namespace CodeMeter.InternalApi
                         }
                         CmEntryData cm = cmEntryData[0];
                         int strLen = (int)(cm.DataLen * Serializer.UInt16Size);
-                        string res = ConversionTool.GetEncodedStringFromZeroTerminationStrippedBytes(cm.Data, 0, strLen, Encoding.Unicode);
-                        return res;
+                        return ConversionTool.GetEncodedStringFromZeroTerminationStrippedBytes(cm.Data, 0, strLen, Encoding.Unicode);
                     }
                 case CmGetInfoOption.ResetTime:
                     {
-                        return dataLength >= Serializer.UInt64Size ? (ulong)BitConverter.ToUInt64(getInfoData, 0) : 0L;
+                        return dataLength >= Serializer.UInt64Size ? BitConverter.ToUInt64(getInfoData, 0) : 0L;
                     }
                 case CmGetInfoOption.CloudLicenseInfo:
                     {
@@ -829,8 +828,7 @@ namespace CodeMeter.InternalApi
                 returnVal = ExternDll.NativeCmGetLicenseInfo(hcmse, commMemory.Memory, (UInt32)commMemory.Count);
             }
 
-            var cmLicenseInfo = Utility.ByteArrayToArray<CmLicenseInfo>(commMemory.Memory, returnVal);
-            return cmLicenseInfo;
+            return Utility.ByteArrayToArray<CmLicenseInfo>(commMemory.Memory, returnVal);
         }
         #endregion
         #region CmGetServers
@@ -977,7 +975,7 @@ namespace CodeMeter.InternalApi
             int ctrlLen;
             int verifyLen = 0;
             var exactLength = true;
-            switch ((GlobalProgrammingOption)((uint)ctrl & (uint)GlobalProgrammingOption.ItemMask))
+            switch (ctrl & GlobalProgrammingOption.ItemMask)
             {
                 case GlobalProgrammingOption.AddEnableBlock:
                     {
@@ -1384,8 +1382,8 @@ namespace CodeMeter.InternalApi
                 cmFasSelect[0] = selectedFas;
             }
 
-            var localCmFasResult = ExecuteRemoteUpdate(hcm, CmExecuteRemoteUpdateOption.Import | CmExecuteRemoteUpdateOption.ApplyLicense, buffer, cmFasSelect, out cmFasResult);
-            if (!localCmFasResult)
+            var success = ExecuteRemoteUpdate(hcm, CmExecuteRemoteUpdateOption.Import | CmExecuteRemoteUpdateOption.ApplyLicense, buffer, cmFasSelect, out cmFasResult);
+            if (!success)
             {
                 var errCode = GetLastErrorCode2();
                 if (ErrorCodes2.UpdateFailed == errCode)
@@ -1404,7 +1402,7 @@ namespace CodeMeter.InternalApi
                 }
             }
 
-            return localCmFasResult ? 1 : 0;
+            return success ? 1 : 0;
         }
 
         private static bool IsCmActLicense(HCMSysEntry hcm, byte[] buffer)
@@ -1673,8 +1671,7 @@ namespace CodeMeter.InternalApi
                 {
                     if (returnData.Length >= Serializer.SizeOf(typeof(CmActFileInfo2)))
                     {
-                        CmActFileInfo2 cmActFileInfo = (CmActFileInfo2)Serializer.FromByteArray(typeof(CmActFileInfo2), returnData);
-                        returnVal = cmActFileInfo;
+                        returnVal = (CmActFileInfo2)Serializer.FromByteArray(typeof(CmActFileInfo2), returnData);
                     }
                     else
                     {

@@ -298,37 +298,37 @@ namespace CodeMeter.Managing
         private static extern uint CmAccessWin32(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameWin64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess")]
-        private static extern uint CmAccessWin64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccessWin64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameWinARM64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess")]
-        private static extern uint CmAccessWinARM64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccessWinARM64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameLin32, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess")]
-        private static extern uint CmAccessLin32(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccessLin32(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameLin64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess")]
-        private static extern uint CmAccessLin64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccessLin64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameMac64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess")]
-        private static extern uint CmAccessMac64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccessMac64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameWin32, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess2")]
         private static extern uint CmAccess2Win32(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameWin64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess2")]
-        private static extern uint CmAccess2Win64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccess2Win64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameWinARM64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess2")]
-        private static extern uint CmAccess2WinARM64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccess2WinARM64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameLin32, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess2")]
-        private static extern uint CmAccess2Lin32(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccess2Lin32(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameLin64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess2")]
-        private static extern uint CmAccess2Lin64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccess2Lin64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameMac64, CallingConvention = CurrCallingConvention, EntryPoint = "CmAccess2")]
-        private static extern uint CmAccess2Mac64(uint flEvents, byte[] pcmAcc);
+        private static extern uint CmAccess2Mac64(uint ctrl, byte[] pcmAcc);
 
         [DllImport(WibuCmDllNameWin32, CallingConvention = CurrCallingConvention, EntryPoint = "CmRelease")]
         private static extern int CmReleaseWin32(uint hcmsysentry);
