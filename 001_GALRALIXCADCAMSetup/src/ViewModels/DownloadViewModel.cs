@@ -52,7 +52,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
             {
                 if (this._startDownloadCommand == null)
                 {
-                    this._startDownloadCommand = new RelayCommand(new Action(DoStartDownload), false);
+                    this._startDownloadCommand = new RelayCommand(DoStartDownload, false);
                 }
                 return this._startDownloadCommand;
             }
@@ -64,7 +64,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
             {
                 if (this._pauseDownloadCommand == null)
                 {
-                    this._pauseDownloadCommand = new RelayCommand(new Action(DoPauseDownload), false);
+                    this._pauseDownloadCommand = new RelayCommand(DoPauseDownload, false);
                 }
                 return this._pauseDownloadCommand;
             }
@@ -76,7 +76,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
             {
                 if (this._continueDownloadCommand == null)
                 {
-                    this._continueDownloadCommand = new RelayCommand(new Action(DoContinueDownload), false);
+                    this._continueDownloadCommand = new RelayCommand(DoContinueDownload, false);
                 }
                 return this._continueDownloadCommand;
             }

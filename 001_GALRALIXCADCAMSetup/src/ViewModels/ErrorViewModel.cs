@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 using System.Windows.Input;
 using GALRALIX.CADCAM.Setup.Enums;
@@ -24,7 +23,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
             {
                 if (this._closeCommand == null)
                 {
-                    this._closeCommand = new RelayCommand(new Action(DoCloseBootstrapper), false);
+                    this._closeCommand = new RelayCommand(DoCloseBootstrapper, false);
                 }
                 return this._closeCommand;
             }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows.Input;
@@ -29,10 +28,10 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
             {
                 if (this._updateSetupLanguageCommand == null)
                 {
-                    this._updateSetupLanguageCommand = new RelayCommand<string>(new Action<string>((p) =>
+                    this._updateSetupLanguageCommand = new RelayCommand<string>((p) =>
                     {
                         this.changeResourceCulture(p);
-                    }), false);
+                    }, false);
                 }
                 return this._updateSetupLanguageCommand;
             }
@@ -47,7 +46,7 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
             {
                 if (this._nextDialogCommand == null)
                 {
-                    this._nextDialogCommand = new RelayCommand(new Action(NextDialog), false);
+                    this._nextDialogCommand = new RelayCommand(NextDialog, false);
                 }
                 return this._nextDialogCommand;
             }

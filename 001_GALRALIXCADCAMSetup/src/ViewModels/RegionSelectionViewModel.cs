@@ -450,13 +450,13 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 			RegionSelectionHint = RES.WebdownloaderRes.IDS_RegionSelection_RequestHint;
 
 			// Start check for Internet connection and install/not enough space on disk/... in background thread
-			BackgroundWorker backgroundWorker1 = new BackgroundWorker();
-			backgroundWorker1.DoWork += new DoWorkEventHandler(doWork_CheckDownloadAvailability);
-			backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OnCheckFinished);
+			BackgroundWorker backgroundWorker = new BackgroundWorker();
+			backgroundWorker.DoWork += doWork_CheckDownloadAvailability;
+			backgroundWorker.RunWorkerCompleted += OnCheckFinished;
 
-			if (!backgroundWorker1.IsBusy)
+			if (!backgroundWorker.IsBusy)
 			{
-				backgroundWorker1.RunWorkerAsync();
+				backgroundWorker.RunWorkerAsync();
 			}
 		}
 

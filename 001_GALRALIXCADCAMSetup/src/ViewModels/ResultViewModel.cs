@@ -222,13 +222,13 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 				if (!dataModel.ExtractionFolder.StartsWith(SaveFolder, StringComparison.OrdinalIgnoreCase) == true
 					&& !SaveFolder.StartsWith(dataModel.ExtractionFolder, StringComparison.OrdinalIgnoreCase))
 				{
-					BackgroundWorker backgroundWorker1 = new BackgroundWorker();
-					backgroundWorker1.DoWork += new DoWorkEventHandler(doWork_CopyFolder);
-					backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(onCopyFinished);
+					BackgroundWorker backgroundWorker = new BackgroundWorker();
+					backgroundWorker.DoWork += doWork_CopyFolder;
+					backgroundWorker.RunWorkerCompleted += onCopyFinished;
 
-					if (!backgroundWorker1.IsBusy)
+					if (!backgroundWorker.IsBusy)
 					{
-						backgroundWorker1.RunWorkerAsync();
+						backgroundWorker.RunWorkerAsync();
 					}
 				}
 				else
@@ -241,13 +241,13 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 			{
 				if (dataModel.UpdateContext.File.Exists == true)
 				{
-					BackgroundWorker backgroundWorker1 = new BackgroundWorker();
-					backgroundWorker1.DoWork += new DoWorkEventHandler(doWork_CopyFile);
-					backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(onCopyFinished);
+					BackgroundWorker backgroundWorker = new BackgroundWorker();
+					backgroundWorker.DoWork += doWork_CopyFile;
+					backgroundWorker.RunWorkerCompleted += onCopyFinished;
 
-					if (!backgroundWorker1.IsBusy)
+					if (!backgroundWorker.IsBusy)
 					{
-						backgroundWorker1.RunWorkerAsync();
+						backgroundWorker.RunWorkerAsync();
 					}
 				}
 				else
