@@ -78,7 +78,7 @@ namespace GALRALIX.CADCAM.Setup
 
       private void StartLogging()
       {
-         string logPath = @System.IO.Path.GetTempPath();
+         string logPath = System.IO.Path.GetTempPath();
          string dateTimeText = System.DateTime.Now.ToString("yyyyMMddHHmmss");
          string filename = "AutoUpdateClient_" + dateTimeText + ".log";
          string logFile = Path.Combine(logPath, filename);

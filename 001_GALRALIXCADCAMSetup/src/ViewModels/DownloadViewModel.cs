@@ -484,7 +484,6 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
         private void DoStartDownload()
         {
             var updateContext = this.dataModel.UpdateContext;
-            this.dataModel.UpdateContext = updateContext;
 
             TotalDataVolume = this.bytesToDisplay(updateContext.FileSizeInBytes);
 

@@ -421,12 +421,12 @@ namespace GALRALIX.CADCAM.Setup.ViewModels
 
 		private bool isDemoPortalKeySet()
 		{
-			const string applicationPoolRegSubKey = "Software\\Valtara Evvovik\\CADCAM\\Setup\\Webdownloader";
+			const string webdownloaderRegSubKey = "Software\\Valtara Evvovik\\CADCAM\\Setup\\Webdownloader";
 			const string valueNameDemoServer = "DemoServer";
 
 			using (RegistryKey rootKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64))
 			{
-				using (RegistryKey subkey = rootKey.OpenSubKey(applicationPoolRegSubKey, RegistryKeyPermissionCheck.ReadSubTree))
+				using (RegistryKey subkey = rootKey.OpenSubKey(webdownloaderRegSubKey, RegistryKeyPermissionCheck.ReadSubTree))
 				{
 					if( subkey == null)
 					{
